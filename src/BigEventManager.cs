@@ -102,5 +102,6 @@ public class BigEventManager : StateBase
     //--------------------------------------------------
     public void Hide()
     {
+        gamePlay.HideMain();
     }
 }

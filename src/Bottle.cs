@@ -94,7 +94,7 @@ public class Bottle : MonoBehaviour, ObjectPoolInterface
     /// <summary>
     /// Returns false for finished bottles so they cannot be picked up again.
     /// </summary>
-    public bool Select(bool _state)
+    public bool Select(bool _state = true)
     {
 
         if (isEnd)

@@ -1,6 +1,6 @@
 using CandyCoded.HapticFeedback.Android;
 using Dalsaza.Client.Sound;
-using Dalsaza.SpecialData;
+using static Dalsaza.SpecialData;
 using Dalsaza.system.Currency;
 using Newtonsoft.Json;
 using System.Collections;
@@ -268,9 +268,8 @@ public class GamePlay : MonoBehaviour
         {
             hud.SetStateTimer(true);
             isTimer = true;
-            // With booster_01 the timer starts with the bonus already added, and the reward
-            // animation below adds it a second time when it lands.
-            timer = nowLevel.time + (booster_01 ? config.timeExtraBooster : 0);
+            // With booster_01 the bonus is added once, when the reward animation below lands.
+            timer = nowLevel.time;
         }
 
         if (booster_01)
@@ -574,6 +573,7 @@ public class GamePlay : MonoBehaviour
         {
             length += nowLevel.collors[i];
         }
+        if (nowLevel.toutorial) length++;
 
 
         List<int> temp = new List<int>();
@@ -710,7 +710,7 @@ public class GamePlay : MonoBehaviour
         firstValue = 0;
         // fullProgress counts matching neighbour pairs when sorted: capecity-1 per filled bottle.
         // For example 5 pieces and 3 filled bottles give 12.
-        fullProgress = (capecity - 1) * (length - nowLevel.countFree);
+        fullProgress = (capecity - 1) * (length - nowLevel.countFree - (booster_02 ? 1 : 0));
         for (int i = 0; i < nowLevel.bottles.Length; i++)
         {
             for (int j = 0; j < nowLevel.bottles[i].Count - 1; j++)
@@ -845,6 +845,7 @@ public class GamePlay : MonoBehaviour
             bottles.Add(poolBottle.EmptyObject);
             bottles[i].Init(this, temp.bottles[i].ToArray(), nowLevel.hideSecenderyItem);
         }
+        length = bottles.Count;
         Sort(true);
         UpdateProgresBar();
         hud.powerUp_02.SetState(savedClass.Count > 1);

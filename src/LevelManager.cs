@@ -2,7 +2,7 @@ using CodeStage.AntiCheat.ObscuredTypes;
 using CodeStage.AntiCheat.Storage;
 using Dalsaza.Client.Sound;
 using Dalsaza.Helper.Singleton;
-using Dalsaza.SpecialData;
+using static Dalsaza.SpecialData;
 using Dalsaza.system.Currency;
 using UnityEngine;
 
@@ -97,6 +97,7 @@ public class LevelManager : StateBase
     {
         gamePlay.reward = config.firstReward;
         gamePlay.nameLevel = nameLevel;
+        gamePlay.SetBooster(booster_01, booster_02);
         LoadLevel();
 
         gamePlay.isplaying = true;

@@ -9,7 +9,7 @@ namespace Dalsaza.system.Spiner
         public Image compeleted_img;
         public Image icon_img;
         public RTLTextMeshPro txt_shower;
-        public Spiner.package package;
+        public CustomEvent.package package;
         public float DefaultPos;
         public bool claim
         {
