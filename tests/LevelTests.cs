@@ -1,9 +1,12 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
 public class LevelTests
 {
+    static List<int>[] Layout(GamePlay _play) => _play.bottles.Select(b => b.stack.ToList()).ToArray();
+
     [Fact]
     public void FirstLevelIsWonByPouringTheSingleLayerOntoTheThree()
     {
@@ -18,7 +21,238 @@ public class LevelTests
         PlayerLoop.Run(10);
 
         Assert.Equal(new[] { 0, 0, 0, 0 }, scene.gamePlay.bottles[1].stack);
-        Assert.True(scene.gamePlay.bottles[1].isEnd);
+        Assert.True(Start.Open("WinPanel"));
+        Scene.Press("WinClaim");
+        Assert.Equal("10", Start.Text("Coins"));
+        Assert.Equal("1", Start.Text("Energy"));
+        Scene.Press("Play");
+        Assert.Equal("Two Colours", scene.gamePlay.nowLevel.name);
+    }
+
+    [Fact]
+    public void StarterLevelsPlayOnceThenTheLevelsRepeat()
+    {
+        Scene scene = Start.Game();
+        string[] names = new[] { 0, 2, 3, 5, 6 }.Select(i =>
+        {
+            scene.levelManager.indexLevel = i;
+            return scene.levelManager.LastLevel().name;
+        }).ToArray();
+        Assert.Equal(new[] { "Tutorial", "Three Colours", "Targets", "Hidden", "Targets" }, names);
+    }
+
+    [Fact]
+    public void PlayDealsANewLayoutThenResumesItFromTheMainMenu()
+    {
+        Scene scene = Start.Game(("Level", "1"));
+        Scene.Press("Play");
+        List<int>[] dealt = Layout(scene.gamePlay);
+        Assert.All(dealt.Where(s => s.Count > 0), s => Assert.True(s.Distinct().Count() > 1));
+        Assert.False(scene.gamePlay.hud.timer.activeSelf);
+
+        Scene.Press("Pause");
+        Scene.Press("Menu");
+        Assert.False(scene.gamePlay.gameObject.activeSelf);
+        Scene.Press("Play");
+        Assert.Equal(dealt, Layout(scene.gamePlay));
+    }
+
+    [Fact]
+    public void ResumedTutorialKeepsItsSecondBottle()
+    {
+        Scene scene = Start.Game();
+        Scene.Press("Play");
+        Scene.Press("Pause");
+        Scene.Press("Menu");
+        Scene.Press("Play");
+        PlayerLoop.Run(2);
+        Scene.Tap(0);
+        Scene.Tap(1);
+        PlayerLoop.Run(10);
+        Assert.True(Start.Open("WinPanel"));
+    }
+
+    [Fact]
+    public void PourMovesTheTopRunAsFarAsItFitsAndRefusesAnotherColour()
+    {
+        Scene scene = Start.Game(Start.Saved(2, "{'name':'Three Colours','collors':[1,1,1],'countFree':2,'bottles':[[0,1,1],[2,2,1],[2,2,2,2]]}"));
+        Scene.Press("Play");
+        PlayerLoop.Run(2);
+        List<Bottle> bottles = scene.gamePlay.bottles;
+
+        Scene.Tap(0);
+        Scene.Tap(1);
+        Assert.Equal(new[] { 0, 1 }, bottles[0].stack);
+        Assert.Equal(new[] { 2, 2, 1, 1 }, bottles[1].stack);
+        PlayerLoop.Run(1);
+        Scene.Tap(0);
+        Scene.Tap(3);
+        Assert.Equal(new[] { 1 }, bottles[3].stack);
+        PlayerLoop.Run(1);
+
+        Scene.Tap(0);
+        Scene.Tap(3);
+        Assert.Equal(new[] { 0 }, bottles[0].stack);
+        Assert.Equal("False", bottles[3].ani.state);
+        Assert.Contains("sound: FalseSelect", Start.log.ToString());
+        Assert.Contains("haptic: 4", Start.log.ToString());
+    }
+
+    [Fact]
+    public void ATapOnTheSameBottleCancelsAndAFinishedBottleCannotBePicked()
+    {
+        Scene scene = Start.Game(Start.Saved(2, "{'name':'Three Colours','collors':[1,1,1],'countFree':2,'bottles':[[0,1,1],[2,2,1],[2,2,2,2]]}"));
+        Scene.Press("Play");
+        PlayerLoop.Run(2);
+        Scene.Tap(0);
+        Assert.True(scene.gamePlay.bottles[0].ani.bools["Select"]);
+        Scene.Tap(0);
+        Assert.False(scene.gamePlay.bottles[0].ani.bools["Select"]);
+        Assert.Equal(GamePlay.State.Idle, scene.gamePlay.state);
+        Scene.Tap(2);
+        Assert.Equal(GamePlay.State.Idle, scene.gamePlay.state);
+        Assert.Equal(new[] { 0, 1, 1 }, scene.gamePlay.bottles[0].stack);
+    }
+
+    [Fact]
+    public void AFinishedBottleFliesToItsTarget()
+    {
+        Scene scene = Start.Game(Start.Saved(3, "{'name':'Targets','collors':[1,1,1],'countFree':2,'haveTarget':true,'targets':[0,1],'bottles':[[1,1,1],[0,0,0,1],[2,2,0,2]]}"));
+        Scene.Press("Play");
+        PlayerLoop.Run(2);
+        Bottle blue = scene.gamePlay.bottles[0];
+        Scene.Tap(1);
+        Scene.Tap(0);
+        PlayerLoop.Run(3);
+
+        Assert.True(blue.isEnd);
+        Assert.Equal("Compelted", blue.ani.state);
+        Assert.Equal("Play", GameObject.Find("FillBottle").GetComponent<Animator>().state);
+        Assert.Contains("sound: Fill_Bottle", Start.log.ToString());
+        Assert.False(blue.gameObject.activeSelf);
+        GamePlay.Target target = scene.gamePlay.targets[1];
+        Assert.Equal(0, target.target.count);
+        Assert.True(target.shower.done.activeSelf);
+        Assert.False(scene.gamePlay.targets[0].isDone);
+    }
+
+    [Fact]
+    public void TheTimerOffersMoreTimeAtZeroThenGivesTheLoseReward()
+    {
+        Scene scene = Start.Game(("Level", "4"));
+        Scene.Press("Play");
+        PlayerLoop.Run(31);
+        Assert.InRange(scene.gamePlay.timer, 29.5f, 30.5f);
+        PlayerLoop.Run(31);
+        Assert.True(Start.Open("ExtraChance"));
+
+        Scene.Press("TakeTime");
+        PlayerLoop.Run(1);
+        Assert.InRange(scene.gamePlay.timer, 28.5f, 29.5f);
+        PlayerLoop.Run(30);
+        Scene.Press("GiveUp");
+        Scene.Press("LoseClaim");
+        Assert.Equal("2", Start.Text("Coins"));
+        Assert.True(Start.Open("MainMenu"));
+        Assert.False(scene.gamePlay.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void PauseStopsTheTimerAndThePourUntilResumed()
+    {
+        Scene scene = Start.Game(("Level", "4"));
+        Scene.Press("Play");
+        PlayerLoop.Run(2);
+        Scene.Tap(0);
+        Scene.Tap(3);
+        PlayerLoop.Run(0.1f);
+        Scene.Press("Pause");
+        float timer = scene.gamePlay.timer;
+        PlayerLoop.Run(5);
+        Assert.Equal(timer, scene.gamePlay.timer);
+        Assert.True(scene.gamePlay.bottles[3].isWorking);
+
+        Scene.Press("Resume");
+        PlayerLoop.Run(5);
+        Assert.True(scene.gamePlay.timer < timer - 4);
+        Assert.False(scene.gamePlay.bottles[3].isWorking);
+    }
+
+    [Fact]
+    public void RestartKeepsTheLayoutAndClearsUndoWhileResetDealsANewOne()
+    {
+        Scene scene = Start.Game(("Level", "2"));
+        Scene.Press("Play");
+        PlayerLoop.Run(2);
+        List<int>[] dealt = Layout(scene.gamePlay);
+        Scene.Tap(0);
+        Scene.Tap(3);
+        PlayerLoop.Run(1);
+
+        Scene.Press("Restart");
+        Assert.Equal(dealt, Layout(scene.gamePlay));
+        Assert.False(scene.gamePlay.hud.powerUp_02.btn.interactable);
+        Scene.Press("Reset");
+        Assert.NotEqual(dealt, Layout(scene.gamePlay));
+    }
+
+    [Fact]
+    public void PowerUpsAddABottleFreezeTheTimerAndUndoPours()
+    {
+        Scene scene = Start.Game(("Level", "4"));
+        Scene.Press("Play");
+        PlayerLoop.Run(2);
+        List<int>[] dealt = Layout(scene.gamePlay);
+        Assert.False(scene.gamePlay.hud.powerUp_02.btn.interactable);
+
+        Scene.Press("AddBottle");
+        Bottle added = scene.gamePlay.bottles[5];
+        Assert.Equal((-0.6f, -1.5f), (added.transform.localPosition.x, added.transform.localPosition.y), (a, b) => System.Math.Abs(a.Item1 - b.Item1) + System.Math.Abs(a.Item2 - b.Item2) < 1e-4);
+        Scene.Tap(0);
+        Scene.Tap(5);
+        PlayerLoop.Run(1);
+        Assert.NotEmpty(added.stack);
+        Scene.Press("Undo");
+        Assert.Empty(scene.gamePlay.bottles[5].stack);
+        Scene.Press("Undo");
+        Assert.Equal(dealt, Layout(scene.gamePlay));
+        Scene.Point(new Vector3(10, 10));
+        Assert.DoesNotContain("Exception", Start.log.ToString());
+
+        Scene.Press("FreezeTime");
+        float timer = scene.gamePlay.timer;
+        PlayerLoop.Run(9);
+        Assert.Equal(timer, scene.gamePlay.timer);
+        PlayerLoop.Run(2);
+        Assert.True(scene.gamePlay.timer < timer);
+        Assert.False(scene.gamePlay.hud.freez.activeSelf);
+    }
+
+    [Fact]
+    public void ExtraTimeBoosterIsAddedOnce()
+    {
+        Scene scene = Start.Game(("Level", "4"));
+        Scene.Press("Booster1");
+        Scene.Press("Play");
+        PlayerLoop.Run(2);
+        Assert.InRange(scene.gamePlay.timer, 78.5f, 79.5f);
+    }
+
+    [Fact]
+    public void ALevelWithTheExtraBottleBoosterCanBeWon()
+    {
+        Scene scene = Start.Game(Start.Saved(2, "{'name':'Three Colours','collors':[1,1,1],'countFree':2,'bottles':[[0,0,0,1],[1,1,1,0],[2,2,2,2]]}"));
+        Scene.Press("Booster2");
+        Scene.Press("Play");
+        PlayerLoop.Run(2);
+        Assert.Equal(6, scene.gamePlay.bottles.Count);
+        foreach ((int from, int to) in new[] { (0, 3), (1, 0), (3, 1) })
+        {
+            Scene.Tap(from);
+            Scene.Tap(to);
+            PlayerLoop.Run(1);
+        }
+        PlayerLoop.Run(3);
         Assert.True(Start.Open("WinPanel"));
     }
 }

@@ -6,18 +6,27 @@ using Xunit;
 // The engine stand-in is one static world: tests run one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>Starts the game's scene as the example does, on fresh prefs in memory.</summary>
+/// <summary>Starts the game's scene as the example does, on fresh prefs in memory, and keeps its log.</summary>
 static class Start
 {
-    public static Scene Game(Action _prefs = null)
+    public static StringWriter log;
+
+    public static Scene Game(params (string, string)[] _prefs)
     {
         PlayerPrefs.Open(null);
         PlayerPrefs.SetString("AccessToken", "signed-in");
-        _prefs?.Invoke();
+        foreach ((string key, string value) in _prefs) PlayerPrefs.SetString(key, value);
+        Console.SetOut(log = new StringWriter());
         Scene scene = Scene.Build(Path.Combine(AppContext.BaseDirectory, "Data"));
         PlayerLoop.Run(PlayerLoop.Step);
         return scene;
     }
 
+    /// <summary>Prefs that resume level _index with the saved layout _data.</summary>
+    public static (string, string)[] Saved(int _index, string _data) =>
+        new[] { ("Level", _index.ToString()), ("ResetGame2", "0"), ("LevelDataGamePlay", _data) };
+
     public static bool Open(string _name) => GameObject.Find(_name) != null;
+
+    public static string Text(string _name) => GameObject.Find(_name).GetComponent<RTLTMPro.RTLTextMeshPro>().text;
 }
