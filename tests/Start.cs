@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -28,5 +29,14 @@ static class Start
 
     public static bool Open(string _name) => GameObject.Find(_name) != null;
 
-    public static string Text(string _name) => GameObject.Find(_name).GetComponent<RTLTMPro.RTLTextMeshPro>().text;
+    /// <summary>The text of an active label, by its name or a path such as "WinReward/Count".</summary>
+    public static string Text(string _path)
+    {
+        string[] names = _path.Split('/');
+        Transform item = GameObject.Find(names[0]).transform;
+        foreach (string name in names.Skip(1))
+            for (int i = 0; i < item.childCount; i++)
+                if (item.GetChild(i).name == name) item = item.GetChild(i);
+        return item.GetComponent<RTLTMPro.RTLTextMeshPro>().text;
+    }
 }

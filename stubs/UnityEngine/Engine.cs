@@ -227,12 +227,12 @@ namespace UnityEngine
         internal static double time, realTime;
         static float fixedSteps;
 
-        /// <summary>Forgets every object and resets time, for a new scene in the same process.</summary>
+        /// <summary>Forgets every object and resets game time, for a new scene; real time goes on.</summary>
         public static void Clear()
         {
             objects.Clear();
             behaviours.Clear();
-            time = realTime = fixedSteps = frame = 0;
+            time = fixedSteps = frame = 0;
             Time.timeScale = 1;
         }
 
