@@ -96,6 +96,7 @@ static class Program
     {
         if (!_item.gameObject.activeSelf) return;
         if (_item.GetComponent<RTLTextMeshPro>() is RTLTextMeshPro text) Console.WriteLine($"  {_item.name}: {text.text}");
+        if (_item.GetComponent<Image>()?.sprite is Sprite sprite) Console.WriteLine($"  {_item.name} image: {sprite.name}");
         if (_item.GetComponent<Button>() is Button button) Console.WriteLine($"  [{_item.name}]{(button.interactable ? "" : " (off)")}");
         for (int i = 0; i < _item.childCount; i++) Walk(_item.GetChild(i));
     }

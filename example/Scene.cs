@@ -171,7 +171,8 @@ public class Scene
         view.countRewardTxt = new[] { Line<ItemSubShowerShop>("Reward1", view.gameObject), Line<ItemSubShowerShop>("Reward2", view.gameObject) };
         view.icon = Img("Icon", view.gameObject);
         view.iconMoney_img = Img("Money", view.gameObject);
-        view.bestselling = Make("BestSelling", view.gameObject);
+        view.bestselling = Img("BestSelling", view.gameObject).gameObject;
+        view.bestselling.GetComponent<Image>().sprite = Art("BestSelling");
         return new ShopManager.Item { name = _name, icon = Art(_name), price = _price, reward = _reward, item = view, Bestselling = _best };
     }
 
@@ -282,7 +283,7 @@ public class Scene
         Press("ClaimPackage", custom.root, package.Claim).onClick.AddListener(package.Show);
         Press("ResetPackage", custom.root, package.ResetData).onClick.AddListener(package.Show);
 
-        ShopManager shop = scene.shop = Add<ShopManager>("Shop", root);
+        ShopManager shop = scene.shop = Add<ShopManager>("ShopManager", root);
         shop.page = Hidden(Make("ShopPage", shop.gameObject));
         shop.rialIcon = Art("Rial");
         shop.back_btn = Btn("ShopBack", shop.page);

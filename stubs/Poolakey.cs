@@ -73,6 +73,7 @@ namespace Bazaar.Poolakey
 
         void Answer<T>(Action<Result<T>> _callback, Status _status, string _message, T _data)
         {
+            Debug.Log("poolakey: " + _message);
             callbacks.StartCoroutine(callbacks.Later(() => _callback(new Result<T> { status = _status, message = _message, data = _data })));
         }
 

@@ -29,14 +29,15 @@ static class Start
 
     public static bool Open(string _name) => GameObject.Find(_name) != null;
 
-    /// <summary>The text of an active label, by its name or a path such as "WinReward/Count".</summary>
-    public static string Text(string _path)
+    /// <summary>An object by a path from an active object, such as "WinReward/Count"; the last may be hidden.</summary>
+    public static Transform Find(string _path)
     {
         string[] names = _path.Split('/');
         Transform item = GameObject.Find(names[0]).transform;
         foreach (string name in names.Skip(1))
-            for (int i = 0; i < item.childCount; i++)
-                if (item.GetChild(i).name == name) item = item.GetChild(i);
-        return item.GetComponent<RTLTMPro.RTLTextMeshPro>().text;
+            item = Enumerable.Range(0, item.childCount).Select(item.GetChild).First(c => c.name == name);
+        return item;
     }
+
+    public static string Text(string _path) => Find(_path).GetComponent<RTLTMPro.RTLTextMeshPro>().text;
 }
