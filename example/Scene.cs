@@ -70,10 +70,11 @@ public class Scene
         return controller;
     }
 
-    static void Label(string _name, GameObject _parent, Word _word)
+    static void Label(string _name, GameObject _parent, Word _word, SpecialData.MaterialLanguage _material = SpecialData.MaterialLanguage.Normal)
     {
         LanguageShower shower = Add<LanguageShower>(_name, _parent);
         shower.type = _word;
+        shower.material = _material;
         shower.text = shower.gameObject.AddComponent<RTLTextMeshPro>();
     }
 
@@ -296,7 +297,7 @@ public class Scene
 
         GameObject menu = game.mainMenu = Make("MainMenu", root);
         Press("Play", menu, () => GameManager.SetState(GameManager.State.GamePlay));
-        Label("PlayLabel", menu, Word.Play);
+        Label("PlayLabel", menu, Word.Play, SpecialData.MaterialLanguage.Outline);
         Press("Shop", menu, shop.Show);
         Label("ShopLabel", menu, Word.Shop);
         Press("Booster1", menu, () => level.SetBooster(true, false));
