@@ -20,7 +20,8 @@ namespace Dalsaza.Tool.Request
             request.Content = new StringContent(_json, Encoding.UTF8, "application/json");
             if (_token != "") request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", _token);
             Task<HttpResponseMessage> send = client.SendAsync(request);
-            while (!send.IsCompleted) yield return null;
+            // The request goes out on this frame and its answer is read on the next.
+            yield return null;
             result = send.Result.Content.ReadAsStringAsync().Result;
         }
     }
