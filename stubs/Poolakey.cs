@@ -22,7 +22,7 @@ namespace Bazaar.Poolakey.Data
 {
     public class SKUDetails
     {
-        public enum Type { inApp, subscription }
+        public enum Type { inApp }
     }
 
     public class PurchaseInfo

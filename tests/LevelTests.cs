@@ -75,9 +75,7 @@ public class LevelTests
     [Fact]
     public void PourMovesTheTopRunAsFarAsItFitsAndRefusesAnotherColour()
     {
-        Scene scene = Start.Game(Start.Saved(2, "{'name':'Three Colours','collors':[1,1,1],'countFree':2,'bottles':[[0,1,1],[2,2,1],[2,2,2,2]]}"));
-        Scene.Press("Play");
-        PlayerLoop.Run(2);
+        Scene scene = Start.Playing(Start.Saved(2, "{'name':'Three Colours','collors':[1,1,1],'countFree':2,'bottles':[[0,1,1],[2,2,1],[2,2,2,2]]}"));
         List<Bottle> bottles = scene.gamePlay.bottles;
 
         Scene.Tap(0);
@@ -101,9 +99,7 @@ public class LevelTests
     [Fact]
     public void ATapOnTheSameBottleCancelsAndAFinishedBottleCannotBePicked()
     {
-        Scene scene = Start.Game(Start.Saved(2, "{'name':'Three Colours','collors':[1,1,1],'countFree':2,'bottles':[[0,1,1],[2,2,1],[2,2,2,2]]}"));
-        Scene.Press("Play");
-        PlayerLoop.Run(2);
+        Scene scene = Start.Playing(Start.Saved(2, "{'name':'Three Colours','collors':[1,1,1],'countFree':2,'bottles':[[0,1,1],[2,2,1],[2,2,2,2]]}"));
         Scene.Tap(0);
         Assert.True(scene.gamePlay.bottles[0].ani.bools["Select"]);
         Scene.Tap(0);
@@ -117,9 +113,7 @@ public class LevelTests
     [Fact]
     public void AFinishedBottleFliesToItsTarget()
     {
-        Scene scene = Start.Game(Start.Saved(3, "{'name':'Targets','collors':[1,1,1],'countFree':2,'haveTarget':true,'targets':[0,1],'bottles':[[1,1,1],[0,0,0,1],[2,2,0,2]]}"));
-        Scene.Press("Play");
-        PlayerLoop.Run(2);
+        Scene scene = Start.Playing(Start.Saved(3, "{'name':'Targets','collors':[1,1,1],'countFree':2,'haveTarget':true,'targets':[0,1],'bottles':[[1,1,1],[0,0,0,1],[2,2,0,2]]}"));
         Bottle blue = scene.gamePlay.bottles[0];
         Scene.Tap(1);
         Scene.Tap(0);
@@ -160,9 +154,7 @@ public class LevelTests
     [Fact]
     public void PauseStopsTheTimerAndThePourUntilResumed()
     {
-        Scene scene = Start.Game(("Level", "4"));
-        Scene.Press("Play");
-        PlayerLoop.Run(2);
+        Scene scene = Start.Playing(("Level", "4"));
         Scene.Tap(0);
         Scene.Tap(3);
         PlayerLoop.Run(0.1f);
@@ -181,9 +173,7 @@ public class LevelTests
     [Fact]
     public void RestartKeepsTheLayoutAndClearsUndoWhileResetDealsANewOne()
     {
-        Scene scene = Start.Game(("Level", "2"));
-        Scene.Press("Play");
-        PlayerLoop.Run(2);
+        Scene scene = Start.Playing(("Level", "2"));
         List<int>[] dealt = Layout(scene.gamePlay);
         Scene.Tap(0);
         Scene.Tap(3);
@@ -199,9 +189,7 @@ public class LevelTests
     [Fact]
     public void PowerUpsAddABottleFreezeTheTimerAndUndoPours()
     {
-        Scene scene = Start.Game(("Level", "4"));
-        Scene.Press("Play");
-        PlayerLoop.Run(2);
+        Scene scene = Start.Playing(("Level", "4"));
         List<int>[] dealt = Layout(scene.gamePlay);
         Assert.False(scene.gamePlay.hud.powerUp_02.btn.interactable);
 

@@ -23,6 +23,15 @@ static class Start
         return scene;
     }
 
+    /// <summary>Starts the game and plays its level past the door's opening.</summary>
+    public static Scene Playing(params (string, string)[] _prefs)
+    {
+        Scene scene = Game(_prefs);
+        Scene.Press("Play");
+        PlayerLoop.Run(2);
+        return scene;
+    }
+
     /// <summary>Prefs that resume level _index with the saved layout _data.</summary>
     public static (string, string)[] Saved(int _index, string _data) =>
         new[] { ("Level", _index.ToString()), ("ResetGame2", "0"), ("LevelDataGamePlay", _data) };
