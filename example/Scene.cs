@@ -54,7 +54,7 @@ public class Scene
     static CurrencyManager.CurrencyNeeded Reward(CurrencyManager.CurrencyName _type, int _count) =>
         new CurrencyManager.CurrencyNeeded { type = _type, count = _count };
 
-    static Button Press(string _name, GameObject _parent, UnityAction _onClick)
+    static Button MakeButton(string _name, GameObject _parent, UnityAction _onClick)
     {
         Button button = Add<Button>(_name, _parent);
         button.onClick.AddListener(_onClick);
@@ -144,8 +144,8 @@ public class Scene
         hud.progressBar.rewardShower = Line<CurrencyGroupShower_Item>("ProgressReward", hud.progressBar.gameObject);
         hud.powerUp_01 = Btn("AddBottle", hud.gameObject, play.PowerUp_01_AddBottle);
         hud.powerUp_02 = Btn("Undo", hud.gameObject, play.LoadBack);
-        Press("FreezeTime", hud.gameObject, play.PowerUp_02_FreezeTime);
-        Press("Pause", hud.gameObject, () =>
+        MakeButton("FreezeTime", hud.gameObject, play.PowerUp_02_FreezeTime);
+        MakeButton("Pause", hud.gameObject, () =>
         {
             _pause.SetActive(true);
             GameManager.SetState(GameManager.State.Pause);
@@ -228,12 +228,12 @@ public class Scene
         GameManager game = scene.game = Add<GameManager>("Game", root);
         game.user = game.gameObject.AddComponent<Dalsaza.system.Server.UserController>();
         GameObject pause = Hidden(Make("PausePanel", root));
-        Press("Resume", pause, () =>
+        MakeButton("Resume", pause, () =>
         {
             pause.SetActive(false);
             GameManager.SetState(GameManager.State.GamePlay);
         });
-        Press("Menu", pause, () =>
+        MakeButton("Menu", pause, () =>
         {
             pause.SetActive(false);
             GameManager.SetState(GameManager.State.MainMenu);
@@ -281,8 +281,8 @@ public class Scene
         package.txt_shower = Text("PackageCount", package.gameObject);
         package.package.name = "Gems";
         package.package.reward = Reward(CurrencyManager.CurrencyName.Gem, 5);
-        Press("ClaimPackage", custom.root, package.Claim).onClick.AddListener(package.Show);
-        Press("ResetPackage", custom.root, package.ResetData).onClick.AddListener(package.Show);
+        MakeButton("ClaimPackage", custom.root, package.Claim).onClick.AddListener(package.Show);
+        MakeButton("ResetPackage", custom.root, package.ResetData).onClick.AddListener(package.Show);
 
         ShopManager shop = scene.shop = Add<ShopManager>("ShopManager", root);
         shop.page = Hidden(Make("ShopPage", shop.gameObject));
@@ -296,12 +296,12 @@ public class Scene
         };
 
         GameObject menu = game.mainMenu = Make("MainMenu", root);
-        Press("Play", menu, () => GameManager.SetState(GameManager.State.GamePlay));
+        MakeButton("Play", menu, () => GameManager.SetState(GameManager.State.GamePlay));
         Label("PlayLabel", menu, Word.Play, SpecialData.MaterialLanguage.Outline);
-        Press("Shop", menu, shop.Show);
+        MakeButton("Shop", menu, shop.Show);
         Label("ShopLabel", menu, Word.Shop);
-        Press("Booster1", menu, () => level.SetBooster(true, false));
-        Press("Booster2", menu, () => level.SetBooster(false, true));
+        MakeButton("Booster1", menu, () => level.SetBooster(true, false));
+        MakeButton("Booster2", menu, () => level.SetBooster(false, true));
         EventBtnShower eventButton = Add<EventBtnShower>("EventButton", menu);
         eventButton.spiner_btn = eventButton.gameObject.AddComponent<Button>();
         eventButton.timer_txt = Text("EventButtonTimer", eventButton.gameObject);
