@@ -145,11 +145,13 @@ public class Scene
         hud.powerUp_01 = Btn("AddBottle", hud.gameObject, play.PowerUp_01_AddBottle);
         hud.powerUp_02 = Btn("Undo", hud.gameObject, play.LoadBack);
         MakeButton("FreezeTime", hud.gameObject, play.PowerUp_02_FreezeTime);
-        MakeButton("Pause", hud.gameObject, () =>
-        {
-            _pause.SetActive(true);
-            GameManager.SetState(GameManager.State.Pause);
-        });
+        // Pause stops the main level alone, so the event's HUD has no Pause button.
+        if (_pause != null)
+            MakeButton("Pause", hud.gameObject, () =>
+            {
+                _pause.SetActive(true);
+                GameManager.SetState(GameManager.State.Pause);
+            });
         return (play, Add<Button>("Restart", hud.gameObject), Add<Button>("Reset", hud.gameObject));
     }
 
@@ -253,7 +255,7 @@ public class Scene
         reset.onClick.AddListener(level.ResetLevel);
 
         // The event's levels race the clock, so that they can be lost on time.
-        (GamePlay eventPlay, Button eventRestart, Button eventReset) = MakeGamePlay("EventGamePlay", root, config, bottle, target, pause);
+        (GamePlay eventPlay, Button eventRestart, Button eventReset) = MakeGamePlay("EventGamePlay", root, config, bottle, target, null);
         scene.eventGamePlay = eventPlay;
         BigEventManager big = scene.bigEvent = Add<BigEventManager>("BigEvent", root);
         big.gamePlay = eventPlay;
@@ -296,7 +298,12 @@ public class Scene
         };
 
         GameObject menu = game.mainMenu = Make("MainMenu", root);
-        MakeButton("Play", menu, () => GameManager.SetState(GameManager.State.GamePlay));
+        // The chosen boosters hold for the level that starts, not for later ones.
+        MakeButton("Play", menu, () =>
+        {
+            GameManager.SetState(GameManager.State.GamePlay);
+            level.SetBooster(false, false);
+        });
         Label("PlayLabel", menu, Word.Play, SpecialData.MaterialLanguage.Outline);
         MakeButton("Shop", menu, shop.Show);
         Label("ShopLabel", menu, Word.Shop);
@@ -311,6 +318,8 @@ public class Scene
         game.states = new StateBase[] { level, big, custom, shop };
         scene.panels = new[] { menu, pause, game.extraChance, winPanel, losePanel, custom.root, shop.page };
         root.SetActive(true);
+        // The package shows a saved claim from the start, as a page set up in a scene would.
+        package.Show();
         return scene;
     }
 

@@ -64,10 +64,11 @@ public class GameManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Opens the win panel; closing it adds the reward and returns to the main menu.
+    /// Stops the level in play and opens the win panel; closing it adds the reward and returns to the main menu.
     /// </summary>
     public static void Win(CurrencyManager.CurrencyNeeded _reward)
     {
+        gamePlay.isplaying = false;
         win.Show(_reward, _double => AddReward(_reward, "Win"));
     }
 

@@ -7,7 +7,6 @@ using UnityEngine;
 /// </summary>
 public class ProgressBar : MonoBehaviour
 {
-    public float value;
     public RTLTextMeshPro value_txt;
     public CurrencyGroupShower_Item rewardShower;
 
@@ -18,7 +17,6 @@ public class ProgressBar : MonoBehaviour
 
     public void UpdateValue(float _percent)
     {
-        value = _percent;
         value_txt.text = _percent.ToString("0") + "%";
     }
 }

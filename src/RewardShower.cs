@@ -41,7 +41,7 @@ public class RewardShower : MonoBehaviour
             icons[i].gameObject.SetActive(true);
             icons[i].img.sprite = _sprite;
         }
-        for (float t = 0; t < time; t += Time.deltaTime)
+        for (float t = 0; t < time; t += Time.unscaledDeltaTime)
         {
             foreach (FlyIcon item in icons) item.transform.position = Vector3.Lerp(_from, _to, t / time);
             yield return null;

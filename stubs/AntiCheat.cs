@@ -22,8 +22,5 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 
     public struct ObscuredInt
     {
-        int value;
-        public static implicit operator ObscuredInt(int _value) => new ObscuredInt { value = _value };
-        public static implicit operator int(ObscuredInt _value) => _value.value;
     }
 }

@@ -243,4 +243,45 @@ public class LevelTests
         PlayerLoop.Run(3);
         Assert.True(Start.Open("WinPanel"));
     }
+
+    [Fact]
+    public void AWonTimedLevelStopsBehindItsWinPanel()
+    {
+        Scene scene = Start.Playing(Start.Saved(4, "{'name':'Against Time','collors':[1,1,1],'countFree':2,'time':60,'bottles':[[0,0,0,1],[1,1,1,0],[2,2,2,2]]}"));
+        foreach ((int from, int to) in new[] { (1, 3), (0, 1), (3, 0) })
+        {
+            Scene.Tap(from);
+            Scene.Tap(to);
+            PlayerLoop.Run(1);
+        }
+        PlayerLoop.Run(2);
+        Assert.True(Start.Open("WinPanel"));
+        Scene.Press("Undo");
+        Scene.Tap(3);
+        Scene.Tap(0);
+        PlayerLoop.Run(70);
+
+        Assert.False(Start.Open("ExtraChance"));
+        Scene.Press("WinClaim");
+        Assert.Equal(5, scene.levelManager.indexLevel);
+        Assert.Equal("1", Start.Text("Energy"));
+    }
+
+    [Fact]
+    public void HiddenLayersShowOnlyTheTopRunUntilAPourUncoversThem()
+    {
+        Scene scene = Start.Playing(Start.Saved(5, "{'name':'Hidden','collors':[2,1,1],'countFree':2,'hideSecenderyItem':true,'time':180,'bottles':[[0,1,2,2],[2,2,1,1],[1,0,0,0],[1,0,2,0]]}"));
+        bool[] Shown(int _bottle)
+        {
+            Bottle bottle = scene.gamePlay.bottles[_bottle];
+            return bottle.showers.Take(bottle.stack.Count).Select(s => s.sr.color.Equals(Color.white) && !s.hideItem.activeSelf).ToArray();
+        }
+        Assert.Equal(new[] { false, false, true, true }, Shown(0));
+        Assert.Equal(new[] { false, true, true, true }, Shown(2));
+
+        Scene.Tap(0);
+        Scene.Tap(4);
+        PlayerLoop.Run(1);
+        Assert.Equal(new[] { false, true }, Shown(0));
+    }
 }

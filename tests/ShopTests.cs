@@ -47,7 +47,9 @@ public class ShopTests
     [Fact]
     public void APaidPurchaseIsConsumedAndFliesEachRewardToItsCounter()
     {
-        Start.Game();
+        Start.Playing();
+        Scene.Press("Pause");
+        Scene.Press("Menu");
         Scene.Press("Shop");
         Payment.PayOnce();
         Scene.Press("Buy2");

@@ -56,11 +56,10 @@ namespace UnityEngine
     public class BoxCollider2D : Behaviour
     {
         public Vector2 size = Vector2.one;
-        public Vector2 offset;
 
         public bool OverlapPoint(Vector2 _point)
         {
-            Vector2 center = (Vector2)transform.position + offset;
+            Vector2 center = (Vector2)transform.position;
             return gameObject.activeInHierarchy && Math.Abs(_point.x - center.x) <= size.x / 2 && Math.Abs(_point.y - center.y) <= size.y / 2;
         }
     }
@@ -171,9 +170,6 @@ namespace UnityEngine.Serialization
 {
     public class FormerlySerializedAs : Attribute
     {
-        public FormerlySerializedAs(string _oldName)
-        {
-        }
     }
 }
 

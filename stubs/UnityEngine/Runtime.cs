@@ -14,6 +14,7 @@ namespace UnityEngine
     {
         public static float deltaTime;
         public static float fixedDeltaTime => PlayerLoop.Step;
+        public static float unscaledDeltaTime => PlayerLoop.Step;
         public static float timeScale = 1;
         public static float realtimeSinceStartup => (float)PlayerLoop.realTime;
     }
