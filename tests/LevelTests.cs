@@ -7,6 +7,17 @@ public class LevelTests
 {
     static List<int>[] Layout(GamePlay _play) => _play.bottles.Select(b => b.stack.ToList()).ToArray();
 
+    /// <summary>Taps each pair of bottles, from and to, and runs a second after each pour.</summary>
+    static void Pour(params (int, int)[] _pours)
+    {
+        foreach ((int from, int to) in _pours)
+        {
+            Scene.Tap(from);
+            Scene.Tap(to);
+            PlayerLoop.Run(1);
+        }
+    }
+
     [Fact]
     public void FirstLevelIsWonByPouringTheSingleLayerOntoTheThree()
     {
@@ -16,9 +27,8 @@ public class LevelTests
         PlayerLoop.Run(2);
         Assert.Equal(new[] { 1, 3 }, scene.gamePlay.bottles.Select(b => b.stack.Count));
 
-        Scene.Tap(0);
-        Scene.Tap(1);
-        PlayerLoop.Run(10);
+        Pour((0, 1));
+        PlayerLoop.Run(9);
 
         Assert.Equal(new[] { 0, 0, 0, 0 }, scene.gamePlay.bottles[1].stack);
         Assert.True(Start.Open("WinPanel"));
@@ -66,9 +76,8 @@ public class LevelTests
         Scene.Press("Menu");
         Scene.Press("Play");
         PlayerLoop.Run(2);
-        Scene.Tap(0);
-        Scene.Tap(1);
-        PlayerLoop.Run(10);
+        Pour((0, 1));
+        PlayerLoop.Run(9);
         Assert.True(Start.Open("WinPanel"));
     }
 
@@ -115,9 +124,8 @@ public class LevelTests
     {
         Scene scene = Start.Playing(Start.Saved(3, "{'name':'Targets','collors':[1,1,1],'countFree':2,'haveTarget':true,'targets':[0,1],'bottles':[[1,1,1],[0,0,0,1],[2,2,0,2]]}"));
         Bottle blue = scene.gamePlay.bottles[0];
-        Scene.Tap(1);
-        Scene.Tap(0);
-        PlayerLoop.Run(3);
+        Pour((1, 0));
+        PlayerLoop.Run(2);
 
         Assert.True(blue.isEnd);
         Assert.Equal("Compelted", blue.ani.state);
@@ -175,9 +183,7 @@ public class LevelTests
     {
         Scene scene = Start.Playing(("Level", "2"));
         List<int>[] dealt = Layout(scene.gamePlay);
-        Scene.Tap(0);
-        Scene.Tap(3);
-        PlayerLoop.Run(1);
+        Pour((0, 3));
 
         Scene.Press("Restart");
         Assert.Equal(dealt, Layout(scene.gamePlay));
@@ -196,9 +202,7 @@ public class LevelTests
         Scene.Press("AddBottle");
         Bottle added = scene.gamePlay.bottles[5];
         Assert.Equal((-0.6f, -1.5f), (added.transform.localPosition.x, added.transform.localPosition.y), (a, b) => System.Math.Abs(a.Item1 - b.Item1) + System.Math.Abs(a.Item2 - b.Item2) < 1e-4);
-        Scene.Tap(0);
-        Scene.Tap(5);
-        PlayerLoop.Run(1);
+        Pour((0, 5));
         Assert.NotEmpty(added.stack);
         Scene.Press("Undo");
         Assert.Empty(scene.gamePlay.bottles[5].stack);
@@ -234,12 +238,7 @@ public class LevelTests
         Scene.Press("Play");
         PlayerLoop.Run(2);
         Assert.Equal(6, scene.gamePlay.bottles.Count);
-        foreach ((int from, int to) in new[] { (0, 3), (1, 0), (3, 1) })
-        {
-            Scene.Tap(from);
-            Scene.Tap(to);
-            PlayerLoop.Run(1);
-        }
+        Pour((0, 3), (1, 0), (3, 1));
         PlayerLoop.Run(3);
         Assert.True(Start.Open("WinPanel"));
     }
@@ -248,18 +247,12 @@ public class LevelTests
     public void AWonTimedLevelStopsBehindItsWinPanel()
     {
         Scene scene = Start.Playing(Start.Saved(4, "{'name':'Against Time','collors':[1,1,1],'countFree':2,'time':60,'bottles':[[0,0,0,1],[1,1,1,0],[2,2,2,2]]}"));
-        foreach ((int from, int to) in new[] { (1, 3), (0, 1), (3, 0) })
-        {
-            Scene.Tap(from);
-            Scene.Tap(to);
-            PlayerLoop.Run(1);
-        }
+        Pour((1, 3), (0, 1), (3, 0));
         PlayerLoop.Run(2);
         Assert.True(Start.Open("WinPanel"));
         Scene.Press("Undo");
-        Scene.Tap(3);
-        Scene.Tap(0);
-        PlayerLoop.Run(70);
+        Pour((3, 0));
+        PlayerLoop.Run(69);
 
         Assert.False(Start.Open("ExtraChance"));
         Scene.Press("WinClaim");
@@ -279,9 +272,7 @@ public class LevelTests
         Assert.Equal(new[] { false, false, true, true }, Shown(0));
         Assert.Equal(new[] { false, true, true, true }, Shown(2));
 
-        Scene.Tap(0);
-        Scene.Tap(4);
-        PlayerLoop.Run(1);
+        Pour((0, 4));
         Assert.Equal(new[] { false, true }, Shown(0));
     }
 }

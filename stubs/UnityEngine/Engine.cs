@@ -13,7 +13,6 @@ namespace UnityEngine
 
         public static implicit operator bool(Object _object) => !ReferenceEquals(_object, null);
 
-
         public static T Instantiate<T>(T _original, Transform _parent) where T : Object
         {
             GameObject source = _original as GameObject ?? (_original as Component).gameObject;
