@@ -71,7 +71,7 @@ public class Bottle : MonoBehaviour, ObjectPoolInterface
         stack.AddRange(_colors);
         isFull = isWorking = false;
         // Reset before ChekFull so a reused pooled bottle is not treated as still pouring.
-        counter = 0;
+        counter = working = 0;
         isEnd = false;
         // A bottle that starts full of one colour is finished at once and runs its completion
         // effects.
@@ -343,12 +343,15 @@ public class Bottle : MonoBehaviour, ObjectPoolInterface
         }
     }
     //--------------------------------------------------
-    int counter;
+    // working counts what keeps the bottle from being picked: each fill, and each pour until the
+    // bottle heads home.
+    int counter, working;
     public IEnumerator PushShower((int, int) _item, int _index)
     {
         // Counts running animations so ChekFull stays idle until every one has ended.
         counter++;
         isWorking = true;
+        working++;
         // Two move periods line up the fill with the source bottle's move and tilt in PopShower.
         yield return new WaitForSeconds(timeMove);
         yield return new WaitForSeconds(timeMove);
@@ -359,7 +362,7 @@ public class Bottle : MonoBehaviour, ObjectPoolInterface
             yield return new WaitForSeconds(timeFill);
         }
         yield return new WaitForSeconds(timeMove);
-        isWorking = false;
+        isWorking = --working > 0;
         counter--;
         ChekFull();
 
@@ -370,6 +373,7 @@ public class Bottle : MonoBehaviour, ObjectPoolInterface
     public IEnumerator PopShower((int, int) _item, int _index, Bottle _target)
     {
         isWorking = true;
+        working++;
         sorting.sortingOrder = 120;
         // Targets left of x = -1 are poured into from the other side, mirroring the pivot and
         // tilt.
@@ -395,7 +399,7 @@ public class Bottle : MonoBehaviour, ObjectPoolInterface
         // Sorting order drops only once the bottle is back home, keeping it drawn above others on
         // the way.
         pos.Set(transform.position, timeMove, () => { sorting.sortingOrder = 0; });
-        isWorking = false;
+        isWorking = --working > 0;
         UpdateItem();
         yield return new WaitForSeconds(timeMove);
         counter--;

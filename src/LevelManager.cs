@@ -74,6 +74,7 @@ public class LevelManager : StateBase
                     // Returning from pause resumes the running level instead of starting it again.
                     if (gamePlay.pause)
                     {
+                        gamePlay.pause = false;
                         gamePlay.isplaying = true;
                         Time.timeScale = 1;
                         break;

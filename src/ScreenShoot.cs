@@ -26,7 +26,6 @@ public class ScreenShoot : MonoBehaviour
     public RenderTexture renderTexture;
     public float padding = 1.5f;
 
-    [ContextMenu("Capture")]
     public IEnumerator Start()
     {
         if (state == State.Group)
@@ -50,6 +49,12 @@ public class ScreenShoot : MonoBehaviour
             }
             Debug.Log("Done");
         }
+    }
+
+    [ContextMenu("Capture")]
+    public void StartCapture()
+    {
+        StartCoroutine(Start());
     }
 
     [ContextMenu("Capture Single By Name")]
@@ -90,9 +95,8 @@ public class ScreenShoot : MonoBehaviour
 
     public (Vector2, Vector2) SetBouns(MeshFilter objectRenderer)      //کادر دور مش ها
     {
-        // Starts at plus and minus 100 world units, so the bounds are correct only for vertices
-        // within that range.
-        Vector2 x = new Vector2(100, -100), y = new Vector2(100, -100);
+        // Starts at the largest and smallest floats, so any vertex moves both bounds.
+        Vector2 x = new Vector2(float.MaxValue, float.MinValue), y = new Vector2(float.MaxValue, float.MinValue);
         var arrayPos = objectRenderer.mesh.vertices;
         for (int i = 0; i < arrayPos.Length; i++)
         {
@@ -146,6 +150,7 @@ public class ScreenShoot : MonoBehaviour
 
         RenderTexture.active = null;
         SaveTextureToFile(screenshot, Application.dataPath + "/ScreenShots/Icon/" + target + ".png");
+        DestroyImmediate(screenshot);
     }
 
     private void SaveTextureToFile(Texture2D texture, string path)

@@ -26,7 +26,7 @@ public class LoginTests
     }
 
     [Fact]
-    public void AnotherStatusLeavesThePlayerUnregisteredAndTheGameGoing()
+    public void AnotherStatusOrNoAnswerLeavesThePlayerUnregisteredAndTheGameGoing()
     {
         GameServer server = new GameServer();
         GameCenter.url_Main = server.url;
@@ -47,5 +47,9 @@ public class LoginTests
             SystemInfo.deviceUniqueIdentifier = device;
             server.Stop();
         }
+        Start.Game(("AccessToken", ""));
+        PlayerLoop.Run(PlayerLoop.Step);
+        Assert.False(GameCenter.loading);
+        Assert.False(GameCenter.IsRegister);
     }
 }

@@ -24,6 +24,11 @@ namespace UnityEngine
             return (T)map[_original];
         }
 
+        /// <summary>Frees an object's native memory in the engine; here the garbage collector takes it.</summary>
+        public static void DestroyImmediate(Object _object)
+        {
+        }
+
         public static T FindAnyObjectByType<T>() where T : Object
         {
             foreach (GameObject item in PlayerLoop.objects)

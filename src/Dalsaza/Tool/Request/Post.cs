@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 using System.Net.Http;
 using System.Net.Http.Headers;
@@ -22,7 +23,15 @@ namespace Dalsaza.Tool.Request
             Task<HttpResponseMessage> send = client.SendAsync(request);
             // The request goes out on this frame and its answer is read on the next.
             yield return null;
-            result = send.Result.Content.ReadAsStringAsync().Result;
+            try
+            {
+                result = send.Result.Content.ReadAsStringAsync().Result;
+            }
+            catch (AggregateException)
+            {
+                // A request that gets no answer leaves an empty body, as the engine's web request does.
+                result = "";
+            }
         }
     }
 }

@@ -36,9 +36,10 @@ namespace Dalsaza.system.Server
             Post post = new Post();
             yield return post.Send(url_Main + url_Guest, JsonConvert.SerializeObject(config), "");
 
-            Root root = JsonConvert.DeserializeObject<Root>(post.result);
-            print(root.status);
-            if (root.status == "successful")
+            // An empty or unreadable answer gives no root, and the player stays unregistered.
+            Root root = JsonConvert.DeserializeObject<Root>(post.result, new JsonSerializerSettings { Error = (_sender, _args) => _args.ErrorContext.Handled = true });
+            print(root?.status);
+            if (root?.status == "successful" && root.data != null)
             {
                 key = root.data.access_token;
             }
