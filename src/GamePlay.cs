@@ -166,9 +166,9 @@ public class GamePlay : MonoBehaviour
             case State.Select:
                 if (Input.GetMouseButtonDown(0))     // در صورت کلیک ماوس
                 {
-                    Bottle bottle = selected2 = FindStack(false);
+                    selected2 = FindStack(false);
                     // A tap on nothing keeps the source selected and waits for another tap.
-                    if (!bottle)  //  چک انتخاب لیوان
+                    if (!selected2)  //  چک انتخاب لیوان
                     {
                         selected2 = null;
                         return;
@@ -178,22 +178,22 @@ public class GamePlay : MonoBehaviour
                         state = State.Idle;
                         selected.Select(false);
 
-                        bottle = selected2 = null;
+                        selected2 = null;
                         selected = null;
                         return;
                     }
 
                     // Push returns how many pieces the target accepted; zero means the pour is
                     // refused and counts as a false click.
-                    int donum = selected2.Push(selected.Peek(), selected);
+                    int countPoured = selected2.Push(selected.Peek(), selected);
 
-                    if (donum != 0)
+                    if (countPoured != 0)
                     {
                         selected.Select(false);
                         // Pop removes the same count Push accepted, so both bottles stay in step.
-                        selected.Pop(donum, selected2);
+                        selected.Pop(countPoured, selected2);
                         state = State.Idle;
-                        bottle = selected2 = null;
+                        selected2 = null;
                         selected = null;
                     }
                     else
@@ -353,8 +353,6 @@ public class GamePlay : MonoBehaviour
         return null;
     }
 
-    Vector3 cashPos;
-
     /// <summary>
     /// When a finished bottle matches an unfinished target, the bottle flies to the target's icon
     /// and is hidden. The target is charged when the animation ends.
@@ -371,13 +369,12 @@ public class GamePlay : MonoBehaviour
                     // The loop index is copied so the callback charges the target matched here,
                     // not the final value of i.
                     int _i = i;
-                    cashPos = Camera.main.WorldToScreenPoint(_bottle.transform.position);
                     GameManager.rewardShower.Show
                         (
                         config.srBottle[_bottle.CompletedIndexColor],
                         "",
                         "",
-                        cashPos,
+                        Camera.main.WorldToScreenPoint(_bottle.transform.position),
                         targets[i].shower.transform.position,
                         1,
                         () =>
@@ -497,22 +494,22 @@ public class GamePlay : MonoBehaviour
                 }
             }
 
-        bool _chek = true;
+        bool _isMixed = true;
         // A shuffle is rejected when any bottle is already one colour. An empty or single-piece
         // bottle also counts as one colour.
-        for (int i = 0; i < length && _chek == true; i++)       //همه لیوان هارو چک میکنه تا مطمئن بشیم هیچکدوم یکرنگ نباشن
+        for (int i = 0; i < length && _isMixed == true; i++)       //همه لیوان هارو چک میکنه تا مطمئن بشیم هیچکدوم یکرنگ نباشن
         {
-            bool _chek2 = true;
+            bool _isOneColor = true;
 
-            for (int j = 1; j < nowLevel.bottles[i].Count && _chek2 == true; j++)
+            for (int j = 1; j < nowLevel.bottles[i].Count && _isOneColor == true; j++)
             {
-                if (nowLevel.bottles[i][j - 1] != nowLevel.bottles[i][j]) _chek2 = false;
+                if (nowLevel.bottles[i][j - 1] != nowLevel.bottles[i][j]) _isOneColor = false;
             }
-            if (_chek2) _chek = false;
+            if (_isOneColor) _isMixed = false;
         }
 
-        Debug.Log("MakedLevel --- " + _chek);
-        if (nowLevel.toutorial == false && _chek == false)      // چک نبودن لیوان اچمیز
+        Debug.Log("MakedLevel --- " + _isMixed);
+        if (nowLevel.toutorial == false && _isMixed == false)      // چک نبودن لیوان اچمیز
         {
             // Reshuffles by recursion until no bottle is uniform; each retry deals the pieces
             // again from scratch.
@@ -627,8 +624,8 @@ public class GamePlay : MonoBehaviour
         {
             for (int j = 0; j < nowLevel.bottles[i].Count && temp.Count > 0; j++)
             {
-                var ss = temp.IndexOf(nowLevel.bottles[i][j]);
-                if (ss != -1) temp.RemoveAt(ss);
+                var index = temp.IndexOf(nowLevel.bottles[i][j]);
+                if (index != -1) temp.RemoveAt(index);
             }
         }
 
@@ -657,7 +654,7 @@ public class GamePlay : MonoBehaviour
         // This delay, plus the one in Win, lets the pour and completion animations finish before
         // the result.
         yield return new WaitForSeconds(0.75f);
-        bool _bol = true;
+        bool _isWin = true;
         if (nowLevel.haveTarget == true)
         {
             // With targets, winning only needs every target done; without them, every bottle must
@@ -666,7 +663,7 @@ public class GamePlay : MonoBehaviour
             {
                 if (targets[i].isDone == false)
                 {
-                    _bol = false;
+                    _isWin = false;
                 }
             }
         }
@@ -674,10 +671,10 @@ public class GamePlay : MonoBehaviour
         {
             for (int i = 0; i < bottles.Count; i++)
             {
-                if (!bottles[i].isEmpty && !bottles[i].isEnd) _bol = false;
+                if (!bottles[i].isEmpty && !bottles[i].isEnd) _isWin = false;
             }
         }
-        if (_bol) StartCoroutine(Win());
+        if (_isWin) StartCoroutine(Win());
     }
 
     public IEnumerator Win() // برده 
@@ -764,9 +761,9 @@ public class GamePlay : MonoBehaviour
         timerShower += Time.fixedDeltaTime;
         // Animates over one second: percent = lerp(now, target) * 100 / (fullProgress -
         // firstValue).
-        hud.progressBar.UpdateValue((Mathf.Lerp(nowProges, targetproges, (timerShower / 1f) * 1f)) * 100 / (fullProgress - firstValue));
+        hud.progressBar.UpdateValue((Mathf.Lerp(nowProges, targetproges, timerShower)) * 100 / (fullProgress - firstValue));
         // The win check starts only when the computed percentage is exactly 100.
-        if (Mathf.Lerp(nowProges, targetproges, (timerShower / 1f) * 1f) * 100 / (fullProgress - firstValue) == 100)
+        if (Mathf.Lerp(nowProges, targetproges, timerShower) * 100 / (fullProgress - firstValue) == 100)
         {
             StartCoroutine(ChekEndLevel());
         }
