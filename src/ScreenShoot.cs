@@ -89,7 +89,7 @@ public class ScreenShoot : MonoBehaviour
 
             // Orthographic size is half the view height, so the largest extent times padding
             // leaves a margin around the object.
-            camera2.orthographicSize = renderCamera.orthographicSize = (float)maxSize;
+            camera2.orthographicSize = renderCamera.orthographicSize = maxSize;
         }
     }
 

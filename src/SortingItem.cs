@@ -34,7 +34,7 @@ public class SortingItem : MonoBehaviour
         {
             // Child i goes to column i % countRow and row i / countRow. For example countRow 5 and
             // i 7 give column 2, row 1.
-            transforms[i].transform.localPosition = (Vector3)(new Vector2(i % countRow * Space.x, (int)(i / (countRow)) * Space.y) + Pivot);
+            transforms[i].localPosition = new Vector2(i % countRow * Space.x, i / countRow * Space.y) + Pivot;
         }
     }
 

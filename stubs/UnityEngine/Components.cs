@@ -59,7 +59,7 @@ namespace UnityEngine
 
         public bool OverlapPoint(Vector2 _point)
         {
-            Vector2 center = (Vector2)transform.position;
+            Vector2 center = transform.position;
             return gameObject.activeInHierarchy && Math.Abs(_point.x - center.x) <= size.x / 2 && Math.Abs(_point.y - center.y) <= size.y / 2;
         }
     }

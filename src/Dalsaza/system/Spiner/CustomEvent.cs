@@ -76,8 +76,6 @@ namespace Dalsaza.system.Spiner
 
 
 
-        float cashDegree2;
-
         public void Show()
         {
 
