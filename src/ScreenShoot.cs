@@ -78,10 +78,10 @@ public class ScreenShoot : MonoBehaviour
         // previous position.
         if (target.GetComponent<MeshRenderer>() != null)
         {
-            (Vector2, Vector2) bouns = SetBouns(target.GetComponent<MeshFilter>());
-            Debug.Log(bouns);
-            Vector3 pos = new Vector3((bouns.Item1.x + bouns.Item1.y) / 2, (bouns.Item2.x + bouns.Item2.y) / 2);
-            Vector2 size = new Vector2((-bouns.Item1.x + bouns.Item1.y), (-bouns.Item2.x + bouns.Item2.y));
+            (Vector2, Vector2) bounds = GetBounds(target.GetComponent<MeshFilter>());
+            Debug.Log(bounds);
+            Vector3 pos = new Vector3((bounds.Item1.x + bounds.Item1.y) / 2, (bounds.Item2.x + bounds.Item2.y) / 2);
+            Vector2 size = new Vector2((-bounds.Item1.x + bounds.Item1.y), (-bounds.Item2.x + bounds.Item2.y));
             camera2.transform.position = renderCamera.transform.position = pos + new Vector3(0, height, -distance);
 
             Debug.Log(size);
@@ -93,14 +93,14 @@ public class ScreenShoot : MonoBehaviour
         }
     }
 
-    public (Vector2, Vector2) SetBouns(MeshFilter objectRenderer)      //کادر دور مش ها
+    public (Vector2, Vector2) GetBounds(MeshFilter meshFilter)      //کادر دور مش ها
     {
         // Starts at the largest and smallest floats, so any vertex moves both bounds.
         Vector2 x = new Vector2(float.MaxValue, float.MinValue), y = new Vector2(float.MaxValue, float.MinValue);
-        var arrayPos = objectRenderer.mesh.vertices;
+        var arrayPos = meshFilter.mesh.vertices;
         for (int i = 0; i < arrayPos.Length; i++)
         {
-            Vector3 pos = objectRenderer.transform.TransformPoint(arrayPos[i]);
+            Vector3 pos = meshFilter.transform.TransformPoint(arrayPos[i]);
             if (pos.x < x.x)
             {
                 x.x = pos.x;

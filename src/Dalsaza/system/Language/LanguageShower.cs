@@ -46,14 +46,14 @@ namespace Dalsaza.system.Language
             {
                 if (changeText)
                     text.text = Singleton<LanguageController>.Instance.GetString(type);
-                text.font = Singleton<LanguageController>.Instance.GetFont(type); ;
+                text.font = Singleton<LanguageController>.Instance.GetFont(type);
                 text.fontMaterial = Singleton<LanguageController>.Instance.GetMaterial(material);
             }
             if (text2 != null)
             {
                 if (changeText)
                     text2.text = Singleton<LanguageController>.Instance.GetString(type);
-                text2.font = Singleton<LanguageController>.Instance.GetFont(type); ;
+                text2.font = Singleton<LanguageController>.Instance.GetFont(type);
                 text2.fontMaterial = Singleton<LanguageController>.Instance.GetMaterial(material);
 
             }
