@@ -378,15 +378,15 @@ public class Bottle : MonoBehaviour, ObjectPoolInterface
         // tilt.
         bool left = _target.transform.position.x < -1;
         counter++;
-        pos.Set((Vector2)_target.transform.position + nowConfig.privot * (left ? new Vector2(-1, 1) : Vector2.one), timeMove);
+        pos.Set((Vector2)_target.transform.position + nowConfig.privot * (left ? leftPos : rigthPos), timeMove);
         yield return new WaitForSeconds(timeMove);
         degree.Set(nowConfig.degree, timeFill, left);
-        pos.Set((Vector2)_target.transform.position + nowConfig.privot * (left ? new Vector2(-1, 1) : Vector2.one), timeFill);
+        pos.Set((Vector2)_target.transform.position + nowConfig.privot * (left ? leftPos : rigthPos), timeFill);
         yield return new WaitForSeconds(timeMove);
         for (int i = 0; i < _item.Item2; i++)
         {
             degree.Set(nowConfig.degree, timeFill, left);
-            pos.Set((Vector2)_target.transform.position + nowConfig.privot * (left ? new Vector2(-1, 1) : Vector2.one), timeFill);
+            pos.Set((Vector2)_target.transform.position + nowConfig.privot * (left ? leftPos : rigthPos), timeFill);
             _target.ShowDroped(_item.Item1);
             // _index is the count before the pop, so layers clear from the top down.
             showers[_index - 1 - i].Pop();
