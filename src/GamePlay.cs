@@ -761,9 +761,10 @@ public class GamePlay : MonoBehaviour
         timerShower += Time.fixedDeltaTime;
         // Animates over one second: percent = lerp(now, target) * 100 / (fullProgress -
         // firstValue).
-        hud.progressBar.UpdateValue((Mathf.Lerp(nowProges, targetproges, timerShower)) * 100 / (fullProgress - firstValue));
+        float percent = Mathf.Lerp(nowProges, targetproges, timerShower) * 100 / (fullProgress - firstValue);
+        hud.progressBar.UpdateValue(percent);
         // The win check starts only when the computed percentage is exactly 100.
-        if (Mathf.Lerp(nowProges, targetproges, timerShower) * 100 / (fullProgress - firstValue) == 100)
+        if (percent == 100)
         {
             StartCoroutine(ChekEndLevel());
         }
